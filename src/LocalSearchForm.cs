@@ -7,7 +7,7 @@ using System.Xml;
 
 namespace NeverMap
 {
-	public class LocalSearchForm : Form, HttpDownloadListener 
+	public partial class LocalSearchForm : Form, HttpDownloadListener 
 	{
 		private MainForm main;
 		private const int _start = 1;

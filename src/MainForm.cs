@@ -62,7 +62,7 @@ namespace NeverMap
 
         private Toggle toggle;
         private MapHandle map;
-        private NetworkGeocodSearchForm searchForm;
+        private SearchForm searchForm;
         private LocalSearchForm localSearchForm;
         private CoordInfoForm coordInfoForm;
         public LocalBusSearchForm localBusSearchForm;
@@ -168,7 +168,7 @@ namespace NeverMap
         {
             this.toggle = new Toggle(this);
             this.map = new MapHandle(this);
-            this.searchForm = new NetworkGeocodSearchForm(this);
+            this.searchForm = new SearchForm(this);
             this.localSearchForm = new LocalSearchForm(this);
             this.coordInfoForm = new CoordInfoForm(this);
             this.logic = new Logic(this);
