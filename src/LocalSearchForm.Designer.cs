@@ -232,6 +232,7 @@ namespace NeverMap
         {
 			searchText.GotFocus += new System.EventHandler(this.searchText_GotFocus);
 			listBox.GotFocus += new System.EventHandler(this.listBox_GotFocus);
+			searchText.TextChanged += new System.EventHandler(this.searchText_TextChanged);
 
 			toggleMenu.Text = "결과";
 

@@ -194,6 +194,9 @@ namespace NeverMap
 					} else if (xmlReader.IsStartElement() && xmlReader.Name == "description") {
 						xmlReader.Read();
 						local.desc = xmlReader.Value;
+					} else if (xmlReader.IsStartElement() && xmlReader.Name == "telephone") {
+						xmlReader.Read();
+						local.phone = xmlReader.Value;
 					} else if (xmlReader.IsStartElement() && xmlReader.Name == "address") {
 						xmlReader.Read();
 						local.address = xmlReader.Value;

@@ -773,9 +773,8 @@ namespace NeverMap
 				
 				this.UpdateProgress("열차시각정보 확인중", 80);
 				showStr = "";
-				// The timetable section is gated on infoCount, the same column that gates the exit
-				// section.
-				if (infoCount == 0)
+				// The timetable section is gated on timeCount, the station's timetable count.
+				if (timeCount == 0)
 				{
 					showStr = "열차시각정보가 없습니다.";
 				}

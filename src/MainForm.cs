@@ -1096,7 +1096,7 @@ namespace NeverMap
                 format = System.Drawing.Imaging.ImageFormat.Bmp;
 
             try {                
-                this.offImage.Save(path+".jpg", format);
+                this.offImage.Save(path, format);
                 MessageBox.Show("이미지를 "+path + "에 저장하였습니다." );
             }
             catch {

@@ -279,9 +279,9 @@ private void AssignVariable()
 	main.moveLength=int.Parse(propertyList[5,2].Trim());
 	main.display=int.Parse(propertyList[6,2].Trim());
 	main.logic.trafficDBFilename=propertyList[7,2].Trim();
-	// A leading backslash marks an absolute path. Anything else is joined to the program folder,
-	// e.g. "maps" becomes "<program folder>\maps".
-	if(propertyList[8,2].Trim().StartsWith(@"\"))
+	// A leading backslash or slash marks an absolute path. Anything else is joined to the program
+	// folder, e.g. "maps" becomes "<program folder>\maps".
+	if(propertyList[8,2].Trim().StartsWith(@"\") || propertyList[8,2].Trim().StartsWith("/"))
 		main.saveMapPath=propertyList[8,2].Trim();
 	else
 		main.saveMapPath = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetModules()[0].FullyQualifiedName) + @"\" + propertyList[8, 2].Trim();
