@@ -16,4 +16,4 @@ STUB_PORT=$port python3 stubs/web/server.py 2> /dev/null &
 stub=$!
 trap 'kill $stub ${wm:-} ${xvfb:-} 2> /dev/null' EXIT
 export DOTNET_CLI_UI_LANGUAGE=en http_proxy=http://127.0.0.1:$port MONO_IOMAP=all LANG=ko_KR.EUC-KR
-dotnet test tests/MapViewer.Tests.csproj
+dotnet test tests/MapViewer.Tests.csproj "$@"

@@ -1050,11 +1050,13 @@ namespace NeverMap
 		}
 
 		/// <summary>
-		/// The main form is hidden while this form is active and shown again when it closes.
+		/// The main form is hidden while this form is active and shown again when it closes. The
+		/// lines are loaded again here once a new DB has been chosen (bNeedLoad).
 		/// </summary>
 		private void LocalSubwaySearchForm_Activated(object sender, System.EventArgs e)
 		{
 			this.main.Visible = false;
+			BeginInvoke(new EventHandler(this.LoadSubwayLine));
 		}
 
 		private void LocalSubwaySearchForm_Closed(object sender, System.EventArgs e)

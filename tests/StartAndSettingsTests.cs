@@ -46,7 +46,7 @@ public class StartAndSettingsTests
                 Ui.Get<Button>(form, "saveMapSelectButton").PerformClick();
                 Ui.Get<CheckBox>(form, "saveMapCheckBox").CheckState = CheckState.Checked;
                 Ui.Click(form, "saveMenu");
-                form.Close();
+                ui.Close(form);
             });
             Ui.Click(ui.Main, "menuItem23");
             ui.Until(() => ui.Main.Visible);
@@ -72,7 +72,7 @@ public class StartAndSettingsTests
             ui.When<OptionForm>(form =>
             {
                 Ui.Get<CheckBox>(form, "saveMapCheckBox").CheckState = CheckState.Checked;
-                form.Close();
+                ui.Close(form);
             });
             Ui.Click(ui.Main, "menuItem23");
             ui.Until(() => ui.Messages.Count > 0);

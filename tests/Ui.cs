@@ -23,14 +23,15 @@ public class Ui
     public readonly List<string> Messages = new List<string>();
     readonly List<KeyValuePair<Func<Form, bool>, Action<Form>>> handlers = new List<KeyValuePair<Func<Form, bool>, Action<Form>>>();
     readonly HashSet<Form> seen = new HashSet<Form>();
+    readonly HashSet<Form> recorded = new HashSet<Form>();
     Exception failure;
 
     public static void Run(Action<Ui> body)
     {
         Exception error = null;
+        Ui ui = new Ui();
         Thread thread = new Thread(() =>
         {
-            Ui ui = new Ui();
             System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 50 };
             try
             {
@@ -50,35 +51,48 @@ public class Ui
         });
         thread.SetApartmentState(ApartmentState.STA);
         thread.Start();
-        if (!thread.Join(120000)) throw new TimeoutException("the UI test did not finish");
+        if (!thread.Join(60000))
+        {
+            string open = string.Join(", ", new List<Form>(OpenForms()).ConvertAll(f => f.GetType().Name));
+            thread.Abort();
+            throw new TimeoutException("the UI test did not finish; open: " + open + "; messages: " + string.Join(" / ", ui.Messages));
+        }
         if (error != null) throw new TargetInvocationException(error);
     }
 
     void Answer()
     {
+        // A message box is closed on every tick until it goes (one closed before it is up stays
+        // open); screens are answered only once no message box is up.
+        bool box = false;
         foreach (Form form in new List<Form>(OpenForms()))
         {
-            if (!form.Visible) { seen.Remove(form); continue; }
-            if (form == Main || seen.Contains(form)) continue;
-            if (form.GetType().Name == "MessageBoxForm")
-            {
-                seen.Add(form);
-                Messages.Add(Get<string>(form, "msgbox_text"));
-                form.Close();
-                continue;
-            }
+            if (!form.Visible || form.GetType().Name != "MessageBoxForm") continue;
+            if (recorded.Add(form)) { Messages.Add(Get<string>(form, "msgbox_text")); Log("msg " + Messages[Messages.Count-1]); }
+            form.Close();
+            box = true;
+        }
+        if (box) return;
+        foreach (Form form in new List<Form>(OpenForms()))
+        {
+            if (!form.Visible || form == Main || seen.Contains(form)) continue;
             int i = handlers.FindIndex(h => h.Key(form));
             if (i < 0) continue;
             seen.Add(form);
+            EventHandler closed = null;
+            closed = (s, e) => { seen.Remove(form); form.Closed -= closed; };
+            form.Closed += closed;
             Action<Form> action = handlers[i].Value;
             handlers.RemoveAt(i);
             Main.BeginInvoke((MethodInvoker)(() =>
             {
-                try { action(form); }
+                try { Log("run " + form.GetType().Name); action(form); Log("done " + form.GetType().Name + " visible " + form.Visible); }
                 catch (Exception e) { if (failure == null) failure = e; form.Close(); }
             }));
         }
     }
+
+    public static void Log(string s) { File.AppendAllText("/tmp/ui.log", DateTime.Now.ToString("HH:mm:ss.fff ") + s + "\n"); }
 
     static IEnumerable<Form> OpenForms()
     {
@@ -102,6 +116,13 @@ public class Ui
             Get<ComboBox>(dialog, "fileNameComboBox").Text = file;
             Get<Button>(dialog, "openSaveButton").PerformClick();
         }));
+    }
+
+    /// <summary>Closes a screen as a user would, once what it has queued has run.</summary>
+    public void Close(Form form)
+    {
+        Pump(200);
+        form.Close();
     }
 
     public void Pump(int ms)
