@@ -68,7 +68,7 @@ public class Ui
         foreach (Form form in new List<Form>(OpenForms()))
         {
             if (!form.Visible || form.GetType().Name != "MessageBoxForm") continue;
-            if (recorded.Add(form)) { Messages.Add(Get<string>(form, "msgbox_text")); Log("msg " + Messages[Messages.Count-1]); }
+            if (recorded.Add(form)) Messages.Add(Get<string>(form, "msgbox_text"));
             form.Close();
             box = true;
         }
@@ -86,13 +86,11 @@ public class Ui
             handlers.RemoveAt(i);
             Main.BeginInvoke((MethodInvoker)(() =>
             {
-                try { Log("run " + form.GetType().Name); action(form); Log("done " + form.GetType().Name + " visible " + form.Visible); }
+                try { action(form); }
                 catch (Exception e) { if (failure == null) failure = e; form.Close(); }
             }));
         }
     }
-
-    public static void Log(string s) { File.AppendAllText("/tmp/ui.log", DateTime.Now.ToString("HH:mm:ss.fff ") + s + "\n"); }
 
     static IEnumerable<Form> OpenForms()
     {
