@@ -401,7 +401,7 @@ public bool SaveProperty()
 		}
 		else
 		{	memoryStream=new System.IO.MemoryStream();
-			streamWriter=new System.IO.StreamWriter(memoryStream);
+			streamWriter=new System.IO.StreamWriter(memoryStream, System.Text.Encoding.GetEncoding(949));
 			for(int i=0;i<PROPERTY_COUNT;i++)
 			{
 				streamWriter.Write(propertyList[i,0]+" : "+propertyList[i,2]);

@@ -87,10 +87,16 @@ public class StartAndSettingsTests
         Ui.Run(ui =>
         {
             ui.Main.posX = 310000;
+            ui.Main.logic.trafficDBFilename = "교통.sdf";
             Ui.Click(ui.Main, "menuItem6");
             ui.Pump(200);
             Assert.Contains("StartX : 310000", File.ReadAllText(Path.Combine(Ui.ProgramDir, "property.txt")));
             Assert.False(ui.Main.Visible);
+
+            MainForm restarted = new MainForm();
+            Assert.Equal(310000, restarted.posX);
+            Assert.Equal("교통.sdf", restarted.logic.trafficDBFilename);
+            restarted.Dispose();
         });
     }
 }
