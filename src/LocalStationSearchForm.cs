@@ -425,10 +425,10 @@ namespace NeverMap {
 		}
 
 		/// <summary>
-		/// Formats each axis separately. A positive gap gets "W-"/"N-", a negative gap gets
-		/// "E-"/"S-" and is made positive, and a zero gap gets no prefix and shows "0m". For
-		/// example, (-2350, 750) gives "(E-2.3Km  N-750m)". The tenths digit is truncated, not
-		/// rounded.
+		/// Formats each axis separately, naming where the stop lies: a positive gap gets "W-"/"S-",
+		/// a negative gap gets "E-"/"N-" and is made positive, and a zero gap gets no prefix and
+		/// shows "0m". For example, (-2350, 750) gives "(E-2.3Km  S-750m)". The tenths digit is
+		/// truncated, not rounded.
 		/// </summary>
 		private string DistanceStr(int gapx, int gapy) {
 			string distanceStr = "(";
@@ -448,9 +448,9 @@ namespace NeverMap {
 			}
 			distanceStr += " ";
 			if(gapy > 0) {
-				distanceStr += "N-";
-			} else if(gapy < 0) {
 				distanceStr += "S-";
+			} else if(gapy < 0) {
+				distanceStr += "N-";
 				gapy = gapy * -1;
 			}
 			km = gapy / 1000;

@@ -160,12 +160,12 @@ public class TrafficTests
                 ListBox stops = Ui.Get<ListBox>(form, "listBox");
                 text.Text = "서울";
                 Ui.Key(text, Keys.Return);
-                Assert.Equal(new[] { "01. 서울역  (W-681m  N-1.3Km)" }, Items(stops));
+                Assert.Equal(new[] { "01. 서울역  (W-681m  S-1.3Km)" }, Items(stops));
 
                 text.Text = "";
                 Ui.Get<ComboBox>(form, "distanceComboBox").SelectedIndex = 1;
                 Ui.Key(text, Keys.Return);
-                Assert.Equal(new[] { "01. 시청앞  (W-5m  N-13m)" }, Items(stops));
+                Assert.Equal(new[] { "01. 시청앞  (W-5m  S-13m)" }, Items(stops));
 
                 Ui.Key(stops, Keys.Return);
                 Assert.Equal("시청앞", Ui.Get<Label>(form, "stationLabel").Text);
@@ -247,7 +247,7 @@ public class TrafficTests
             });
             Ui.Click(ui.Main, "subwaySearchMenu");
             ui.Until(() => stopSearch != null);
-            Assert.Equal("시청앞 01. 시청앞  (W-5m  N-13m)", stopSearch);
+            Assert.Equal("시청앞 01. 시청앞  (W-5m  S-13m)", stopSearch);
 
             Label route = null;
             ui.When<LocalSubwaySearchForm>(form =>
