@@ -41,8 +41,8 @@ namespace NeverMap
 			Search();
 
 			// Enables paging only while the next page would start within the total. With display
-			// 10 and total 25: 11 and 21 pass, 31 does not.
-			if (start + main.display < resultTotalSearchCount) {
+			// 10 and total 21: 11 and 21 pass, 31 does not.
+			if (start + main.display <= resultTotalSearchCount) {
 				moreSearchBtn.Enabled = true;
 			} else {
 				moreSearchBtn.Enabled = false;
@@ -54,7 +54,7 @@ namespace NeverMap
 			bMoreSearch = true;
 			start = start + main.display;
 			Search();
-			if (start + main.display < resultTotalSearchCount) {
+			if (start + main.display <= resultTotalSearchCount) {
 				moreSearchBtn.Enabled = true;
 			} else {
 				moreSearchBtn.Enabled = false;

@@ -93,4 +93,27 @@ public class SearchTests
             Assert.Empty(ui.Messages);
         });
     }
+
+    [Fact]
+    public void MoreIsOfferedWhileOneResultRemains()
+    {
+        Ui.Run(ui =>
+        {
+            ui.Main.display = 7;
+            ui.When<LocalSearchForm>(form =>
+            {
+                TextBox text = Ui.Get<TextBox>(form, "searchText");
+                Button more = Ui.Get<Button>(form, "moreSearchBtn");
+                text.Text = "역";
+                Ui.Key(text, Keys.Return);
+                Assert.Equal(7, Ui.Get<ListBox>(form, "listBox").Items.Count);
+                Assert.True(more.Enabled);
+                more.PerformClick();
+                Assert.Equal(" 08. 시청역", Ui.Get<ListBox>(form, "listBox").Items[7]);
+                Assert.False(more.Enabled);
+                ui.Close(form);
+            });
+            Ui.Click(ui.Main, "menuItem12");
+        });
+    }
 }
