@@ -301,15 +301,14 @@ namespace NeverMap
                 command.Dispose();
 
                 this.stationListBox.Focus();
-                // Both branches set index 0; with no stops this assignment throws, since a ListBox
-                // rejects an index beyond its items.
+                // The first stop is selected; a route without stops selects none.
                 if(this.stationListBox.Items.Count > 0)
                 {
                     this.stationListBox.SelectedIndex = 0;
                 }
                 else
                 {
-                    this.stationListBox.SelectedIndex = 0;
+                    this.stationListBox.SelectedIndex = -1;
                 }
 
                 this.tabControl1.SelectedIndex = 1;

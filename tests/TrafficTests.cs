@@ -52,7 +52,7 @@ public class TrafficTests
             Assert.Equal(new[] { "DB 확인 실패" }, ui.Messages);
 
             TextBox result = SelectDb(ui, db);
-            Assert.Equal("* 버스 노선 : 3개\r\n* 정류장 : 4개\r\n* 지하철 노선 : 2개\r\n* 지하철 역 : 3개", result.Text);
+            Assert.Equal("* 버스 노선 : 4개\r\n* 정류장 : 4개\r\n* 지하철 노선 : 2개\r\n* 지하철 역 : 3개", result.Text);
             Assert.Equal("기본 DB로 설정되었습니다.", ui.Messages[1]);
             Assert.Contains("StartTrafficDBFIlename : " + db, File.ReadAllText(Path.Combine(Ui.ProgramDir, "property.txt")));
 
@@ -301,6 +301,28 @@ public class TrafficTests
                 ui.Close(form);
             });
             Ui.Click(ui.Main, "subwaySearchMenu");
+        });
+    }
+
+    [Fact]
+    public void BusRouteWithoutStopsShowsItsInfo()
+    {
+        string db = MakeDb();
+        Ui.Run(ui =>
+        {
+            SelectDb(ui, db);
+            ui.When<LocalBusSearchForm>(form =>
+            {
+                TextBox text = Ui.Get<TextBox>(form, "searchText");
+                text.Text = "7000";
+                Ui.Key(text, Keys.Return);
+                Ui.Key(Ui.Get<ListBox>(form, "listBox"), Keys.Return);
+                Assert.Equal("7000(차고지-차고지)", Ui.Get<Label>(form, "numberLabel").Text);
+                Assert.Empty(Items(Ui.Get<ListBox>(form, "stationListBox")));
+                Assert.Equal(1, Ui.Get<TabControl>(form, "tabControl1").SelectedIndex);
+                ui.Close(form);
+            });
+            Ui.Click(ui.Main, "localBusSearchMenu");
         });
     }
 }

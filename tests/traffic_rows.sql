@@ -2,6 +2,7 @@
 INSERT INTO bus_info VALUES (1, '150', 11, '도봉산', '석수역', '04:00', '23:00', '200분', '8분', 3);
 INSERT INTO bus_info VALUES (2, '1711', 12, '국민대', '공덕동', '04:30', '22:30', '110분', '10분', 2);
 INSERT INTO bus_info VALUES (3, '9401', 14, '구미동', '서울역', '05:30', '23:30', '90분', '15분', 2);
+INSERT INTO bus_info VALUES (4, '7000', 13, '차고지', '차고지', '06:00', '22:00', '60분', '30분', 0);
 INSERT INTO station_list VALUES (1, '150', 1, 309930, 552070, '시청앞');
 INSERT INTO station_list VALUES (1, '150', 2, 309658, 551338, '숭례문');
 INSERT INTO station_list VALUES (1, '150', 3, 309254, 550778, '서울역');
