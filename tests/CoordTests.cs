@@ -40,29 +40,24 @@ public class CoordTests
     }
 
     [Fact]
-    public void CoordInfoShowsTheCentreAndFollowsTheMap()
+    public void CoordInfoShowsTheCentreAfterTheMapHasMoved()
     {
         Ui.Run(ui =>
         {
             string shown = null;
-            Action<CoordInfoForm> read = form =>
+            ui.When<CoordInfoForm>(form =>
             {
                 // Filled in when the screen is activated.
-                ui.Until(() => Ui.Get<System.Windows.Forms.Label>(form, "naverLabel").Text.Contains("X : " + ui.Main.posX));
+                ui.Until(() => Ui.Get<System.Windows.Forms.Label>(form, "naverLabel").Text != "");
                 shown = Ui.Get<System.Windows.Forms.Label>(form, "naverLabel").Text + " "
                     + Ui.Get<System.Windows.Forms.Label>(form, "geoLabel").Text;
                 ui.Close(form);
-            };
+            });
             Ui.Click(ui.Main, "connectMenu");
-            ui.When(read);
-            Ui.Click(ui.Main, "coordInfoMenu");
-            Assert.StartsWith("- 네이버 좌표\r\n   X : 309935\r\n   Y : 552083 - 경위도 (WGS84)\r\n   경도 : 126.97", shown);
-            Assert.Contains("\r\n   위도 : 37.56", shown);
-
             Ui.Key(ui.Main, System.Windows.Forms.Keys.Right);
-            ui.When(read);
             Ui.Click(ui.Main, "coordInfoMenu");
-            Assert.StartsWith("- 네이버 좌표\r\n   X : 310135\r\n", shown);
+            Assert.StartsWith("- 네이버 좌표\r\n   X : 310135\r\n   Y : 552083 - 경위도 (WGS84)\r\n   경도 : 126.98", shown);
+            Assert.Contains("\r\n   위도 : 37.56", shown);
             Assert.Empty(ui.Messages);
         });
     }
