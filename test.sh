@@ -15,5 +15,8 @@ port=${STUB_PORT:-8089}
 STUB_PORT=$port python3 stubs/web/server.py 2> /dev/null &
 stub=$!
 trap 'kill $stub ${wm:-} ${xvfb:-} 2> /dev/null' EXIT
-export DOTNET_CLI_UI_LANGUAGE=en http_proxy=http://127.0.0.1:$port MONO_IOMAP=all LANG=ko_KR.EUC-KR
-dotnet test tests/MapViewer.Tests.csproj "$@"
+export DOTNET_CLI_UI_LANGUAGE=en
+# Restore and build before the proxy is set: only the program under test goes through the stand-in.
+dotnet build tests/MapViewer.Tests.csproj
+export http_proxy=http://127.0.0.1:$port MONO_IOMAP=all LANG=ko_KR.EUC-KR
+dotnet test tests/MapViewer.Tests.csproj --no-build "$@"

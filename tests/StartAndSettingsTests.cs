@@ -89,7 +89,7 @@ public class StartAndSettingsTests
             ui.Main.posX = 310000;
             ui.Main.logic.trafficDBFilename = "교통.sdf";
             Ui.Click(ui.Main, "menuItem6");
-            ui.Pump(200);
+            ui.Until(() => !ui.Main.Visible);
             Assert.Contains("StartX : 310000", File.ReadAllText(Path.Combine(Ui.ProgramDir, "property.txt")));
             Assert.False(ui.Main.Visible);
 

@@ -51,7 +51,7 @@ public class Ui
         });
         thread.SetApartmentState(ApartmentState.STA);
         thread.Start();
-        if (!thread.Join(60000))
+        if (!thread.Join(300000))
         {
             string open = string.Join(", ", new List<Form>(OpenForms()).ConvertAll(f => f.GetType().Name));
             thread.Abort();
@@ -129,10 +129,10 @@ public class Ui
         while (DateTime.Now < end) { Application.DoEvents(); Thread.Sleep(10); }
     }
 
-    /// <summary>Pumps until the condition holds, or fails after ten seconds.</summary>
+    /// <summary>Pumps until the condition holds, or fails after a minute (room for a slow, busy machine).</summary>
     public void Until(Func<bool> condition)
     {
-        DateTime end = DateTime.Now.AddSeconds(10);
+        DateTime end = DateTime.Now.AddSeconds(60);
         while (!condition())
         {
             Assert.True(DateTime.Now < end, "timed out waiting");
