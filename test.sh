@@ -4,10 +4,13 @@
 set -e
 cd "$(dirname "$0")"
 if [ -z "$DISPLAY" ]; then
-  export DISPLAY=:${TEST_DISPLAY:-97}
-  Xvfb "$DISPLAY" -screen 0 800x600x24 > /dev/null 2>&1 &
+  # Xvfb picks a free display and writes its number once it is ready.
+  number=$(mktemp)
+  Xvfb -displayfd 3 -screen 0 800x600x24 3> "$number" > /dev/null 2>&1 &
   xvfb=$!
-  sleep 1
+  until [ -s "$number" ]; do kill -0 $xvfb || exit 1; sleep 0.1; done
+  export DISPLAY=:$(cat "$number")
+  rm -f "$number"
   openbox > /dev/null 2>&1 &
   wm=$!
 fi

@@ -24,6 +24,7 @@ public class Ui
     readonly List<KeyValuePair<Func<Form, bool>, Action<Form>>> handlers = new List<KeyValuePair<Func<Form, bool>, Action<Form>>>();
     readonly HashSet<Form> seen = new HashSet<Form>();
     readonly HashSet<Form> recorded = new HashSet<Form>();
+    readonly Dictionary<Form, DateTime> shown = new Dictionary<Form, DateTime>();
     Exception failure;
 
     public static void Run(Action<Ui> body)
@@ -75,7 +76,13 @@ public class Ui
         if (box) return;
         foreach (Form form in new List<Form>(OpenForms()))
         {
+            if (!form.Visible) shown.Remove(form);
             if (!form.Visible || form == Main || seen.Contains(form)) continue;
+            // Answered once activated (every screen hides the main form when activated, where
+            // many do their work), or three seconds after it shows: Mono does not always
+            // activate a screen opened right after another closed.
+            if (!shown.ContainsKey(form)) shown[form] = DateTime.Now;
+            if (Main.Visible && form.GetType().Name != "DialogForm" && DateTime.Now < shown[form].AddSeconds(3)) continue;
             int i = handlers.FindIndex(h => h.Key(form));
             if (i < 0) continue;
             seen.Add(form);
