@@ -76,8 +76,8 @@ public class Ui
         if (box) return;
         foreach (Form form in new List<Form>(OpenForms()))
         {
-            if (!form.Visible) shown.Remove(form);
-            if (!form.Visible || form == Main || seen.Contains(form)) continue;
+            if (!form.Visible) { shown.Remove(form); continue; }
+            if (form == Main || seen.Contains(form)) continue;
             // Answered once activated (every screen hides the main form when activated, where
             // many do their work), or three seconds after it shows: Mono does not always
             // activate a screen opened right after another closed.
