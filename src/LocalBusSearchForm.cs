@@ -83,6 +83,8 @@ namespace NeverMap
                 rs = command.ExecuteResultSet(ResultSetOptions.Scrollable);
 
                 this.listBox.Items.Clear();
+                // A selection saved on the previous list means nothing on this one.
+                this.toggleSelectedIndex = -1;
                 this.listBox.BeginUpdate();
 
                 int index = 0;
@@ -378,10 +380,10 @@ namespace NeverMap
             }
             else if(this.stationListBox == sender)
             {
-                if(e.KeyCode == Keys.Return)
+                // With no stop selected (no route shown, or a route without stops) Enter does
+                // nothing.
+                if(e.KeyCode == Keys.Return && this.stationListBox.SelectedIndex >= 0)
                 {
-                    // Uses SelectedIndex directly; with no stop selected it is -1 and the list
-                    // index throws.
                     this.main.MoveMap(this.stationXYList[this.stationListBox.SelectedIndex][0],
                                       this.stationXYList[this.stationListBox.SelectedIndex][1]);
 
@@ -481,10 +483,10 @@ namespace NeverMap
                     this.toggleSelectedIndex = this.listBox.SelectedIndex;
                 }
             }
-            else
+            else if(this.stationListBox.SelectedIndex >= 0)
             {
                 // Hands the selected stop's coordinates to the stop search form, which main shows
-                // after this form closes.
+                // after this form closes; with no stop selected the toggle does nothing.
                 this.main.SetAfterForm(this.main.localStationSearchForm, this.stationXYList[this.stationListBox.SelectedIndex]);
                 this.Close();
             }

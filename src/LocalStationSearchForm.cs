@@ -352,6 +352,8 @@ namespace NeverMap {
 				rs = cmd.ExecuteResultSet(ResultSetOptions.Scrollable);
 
 				this.listBox.Items.Clear();
+				// A selection saved on the previous list means nothing on this one.
+				this.toggleSelectedIndex = -1;
 				this.listBox.BeginUpdate();
 				int index = 0;
 				int progress = 0;
@@ -501,6 +503,7 @@ namespace NeverMap {
 				query += "WHERE   (x = " + x + ") AND (y = " + y + ")))";
 
 				cmd.CommandText = query;
+				rs.Close();
 				// Scrollable again, so the count pass can rewind with ReadFirst.
 				rs = cmd.ExecuteResultSet(ResultSetOptions.Scrollable);
 
@@ -575,7 +578,9 @@ namespace NeverMap {
 			} if(sender == this.listBox) {
 				if(e.KeyCode == Keys.Return) {
 					// With the combo at index 0 ("정보 보기"), Enter opens stop info and any other
-					// choice jumps to the map. enterToggleButton does the opposite choice.
+					// choice jumps to the map. enterToggleButton does the opposite choice. With no
+					// stop selected (no results) it does nothing.
+					if(this.listBox.SelectedIndex == -1) return;
 					if(enterComboBox.SelectedIndex == 0) {
 						ShowStationInfo(this.stationXYList[this.listBox.SelectedIndex][0], this.stationXYList[this.listBox.SelectedIndex][1]);
 					} else {
@@ -595,9 +600,9 @@ namespace NeverMap {
 					}
 				}
 			} else if(sender == this.busListBox) {
-				if(e.KeyCode == Keys.Return) {
+				if(e.KeyCode == Keys.Return && this.busListBox.SelectedIndex >= 0) {
 					// Hands the chosen bus id to the bus search form through main.SetAfterForm,
-					// then closes this form.
+					// then closes this form; a stop without buses has none to hand.
 					main.SetAfterForm(main.localBusSearchForm, this.idList[this.busListBox.SelectedIndex]);
 					this.Close();
 				}
@@ -741,6 +746,7 @@ namespace NeverMap {
 		}
 
 		private void enterToggleButton_Click(object sender, System.EventArgs e) {
+			if(this.listBox.SelectedIndex == -1) return;
 			if(this.enterComboBox.SelectedIndex == 0) {
 				main.MoveMap(this.stationXYList[this.listBox.SelectedIndex][0], this.stationXYList[this.listBox.SelectedIndex][1]);
 				main.Visible = true;

@@ -712,8 +712,9 @@ namespace NeverMap
 						"FROM      subway_exchange " +
 						"WHERE   (sid = " + sid + ")";
 
-					// Each reassignment replaces resultSet without closing the previous one; only
-					// the last is closed in finally.
+					// Each result set is closed before the next query replaces it; the last is
+					// closed in finally.
+					resultSet.Close();
 					resultSet = cmd.ExecuteResultSet(ResultSetOptions.None);
 					while (resultSet.Read())
 					{
@@ -752,6 +753,7 @@ namespace NeverMap
 						"FROM      gateway_info " +
 						"WHERE   (sid = " + sid + ")";
 
+					resultSet.Close();
 					resultSet = cmd.ExecuteResultSet(ResultSetOptions.None);
 					while (resultSet.Read())
 					{
@@ -785,6 +787,7 @@ namespace NeverMap
 						"FROM      subway_time " +
 						"WHERE   (sid = " + sid + ")";
 
+					resultSet.Close();
 					resultSet = cmd.ExecuteResultSet(ResultSetOptions.None);
 					while (resultSet.Read())
 					{
@@ -827,6 +830,7 @@ namespace NeverMap
 						"FROM      gateway_traffic " +
 						"WHERE   (sid = " + sid + ")";
 
+					resultSet.Close();
 					resultSet = cmd.ExecuteResultSet(ResultSetOptions.None);
 					string showString = "";
 					while (resultSet.Read())
@@ -956,7 +960,8 @@ namespace NeverMap
 					e.Handled = true;
 					this.searchButton.Focus();
 				}
-				else if (e.KeyCode == Keys.Return)
+				// Enter searches only while the search button is enabled, i.e. once lines have loaded.
+				else if (e.KeyCode == Keys.Return && this.searchButton.Enabled)
 				{
 					this.searchButton_Click(null, null);
 				}
@@ -1078,6 +1083,8 @@ namespace NeverMap
 				this.Refresh();
 				this.UpdateProgress("노선 확인중", 0);
 				this.bNeedLoad = false;
+				// Lines of an earlier DB no longer count, so searching waits for this load.
+				this.searchButton.Enabled = false;
 
 				this.subwayLineList = new List<SubwayLine>();
 

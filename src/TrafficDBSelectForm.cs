@@ -222,8 +222,8 @@ namespace NeverMap
 
                 UpdateProgress("정류장 확인중..", 50);
                 command.CommandText = "SELECT COUNT(id) FROM      bus_station_info";
-                // Each new result set replaces the reference to the previous one, and only the
-                // last is closed explicitly.
+                // Each result set is closed before the next one replaces it.
+                reader.Close();
                 reader = command.ExecuteResultSet(ResultSetOptions.None);
 
                 reader.Read();
@@ -232,6 +232,7 @@ namespace NeverMap
 
                 UpdateProgress("지하철노선 확인중..", 70);
                 command.CommandText = "SELECT   COUNT(lid) AS EXPR1 FROM      subway_line";
+                reader.Close();
                 reader = command.ExecuteResultSet(ResultSetOptions.None);
 
                 reader.Read();
@@ -240,6 +241,7 @@ namespace NeverMap
 
                 UpdateProgress("지하철 역 확인중..", 90);
                 command.CommandText = "SELECT   COUNT(sid) AS EXPR1 FROM      subway_station";
+                reader.Close();
                 reader = command.ExecuteResultSet(ResultSetOptions.None);
 
                 reader.Read();
@@ -259,6 +261,8 @@ namespace NeverMap
             }
             finally
             {
+                if (reader != null)
+                    reader.Close();
                 if (command != null)
                     command.Dispose();
                 if (connection != null)

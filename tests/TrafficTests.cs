@@ -47,12 +47,18 @@ public class TrafficTests
         Ui.Run(ui =>
         {
             // Opened before any DB was chosen: the default traffic.sdf does not exist.
-            ui.When<LocalSubwaySearchForm>(form => { ui.Until(() => ui.Messages.Count > 0); ui.Close(form); });
+            // Enter in the search box does nothing while no lines have loaded.
+            ui.When<LocalSubwaySearchForm>(form =>
+            {
+                ui.Until(() => ui.Messages.Count > 0);
+                Ui.Key(Ui.Get<TextBox>(form, "searchText"), Keys.Return);
+                ui.Close(form);
+            });
             Ui.Click(ui.Main, "subwaySearchMenu");
             Assert.Equal(new[] { "DB 확인 실패" }, ui.Messages);
 
             TextBox result = SelectDb(ui, db);
-            Assert.Equal("* 버스 노선 : 4개\r\n* 정류장 : 4개\r\n* 지하철 노선 : 2개\r\n* 지하철 역 : 3개", result.Text);
+            Assert.Equal("* 버스 노선 : 4개\r\n* 정류장 : 5개\r\n* 지하철 노선 : 2개\r\n* 지하철 역 : 3개", result.Text);
             Assert.Equal("기본 DB로 설정되었습니다.", ui.Messages[1]);
             Assert.Contains("StartTrafficDBFIlename : " + db, File.ReadAllText(Path.Combine(Ui.ProgramDir, "property.txt")));
 
@@ -143,6 +149,86 @@ public class TrafficTests
             Assert.Equal(309254, ui.Main.posX);
             Assert.Equal(550778, ui.Main.posY);
             Assert.False(Ui.Get<Panel>(ui.Main, "startPanel").Visible);
+        });
+    }
+
+    [Fact]
+    public void BusScreenIgnoresEnterAndToggleWithNothingSelected()
+    {
+        string db = MakeDb();
+        Ui.Run(ui =>
+        {
+            SelectDb(ui, db);
+            ui.When<LocalBusSearchForm>(form =>
+            {
+                TextBox text = Ui.Get<TextBox>(form, "searchText");
+                ListBox routes = Ui.Get<ListBox>(form, "listBox");
+                TabControl tabs = Ui.Get<TabControl>(form, "tabControl1");
+                // The info tab before any route: no stop to move to or hand over.
+                tabs.SelectedIndex = 1;
+                Ui.Key(Ui.Get<ListBox>(form, "stationListBox"), Keys.Return);
+                Ui.Click(form, "toggleMenu");
+
+                // A route selected before a search that finds nothing is not restored.
+                tabs.SelectedIndex = 0;
+                text.Text = "1";
+                Ui.Key(text, Keys.Return);
+                routes.SelectedIndex = 2;
+                ui.Until(() => routes.Focused);
+                Ui.Click(form, "toggleMenu");
+                text.Text = "없는노선";
+                Ui.Key(text, Keys.Return);
+                ui.Until(() => text.Focused);
+                Ui.Click(form, "toggleMenu");
+                Assert.Equal(-1, routes.SelectedIndex);
+                ui.Close(form);
+            });
+            Ui.Click(ui.Main, "localBusSearchMenu");
+            Assert.Equal("검색결과가 없습니다.", ui.Messages[1]);
+        });
+    }
+
+    [Fact]
+    public void StopScreenIgnoresEnterAndToggleWithNothingSelected()
+    {
+        string db = MakeDb();
+        Ui.Run(ui =>
+        {
+            SelectDb(ui, db);
+            ui.When<LocalStationSearchForm>(form =>
+            {
+                TextBox text = Ui.Get<TextBox>(form, "searchText");
+                ListBox stops = Ui.Get<ListBox>(form, "listBox");
+                ComboBox distance = Ui.Get<ComboBox>(form, "distanceComboBox");
+                // Enter in the result list before any search.
+                Ui.Key(stops, Keys.Return);
+
+                // A stop without buses: Enter in its empty bus list.
+                text.Text = "남대문";
+                Ui.Key(text, Keys.Return);
+                Ui.Key(stops, Keys.Return);
+                Assert.Equal("  정차 버스: 0대", Ui.Get<Label>(form, "infoLabel").Text);
+                Ui.Key(Ui.Get<ListBox>(form, "busListBox"), Keys.Return);
+
+                // A stop selected before a search that finds nothing is not restored.
+                Ui.Get<TabControl>(form, "tabControl1").SelectedIndex = 0;
+                text.Text = "";
+                distance.SelectedIndex = 10;
+                Ui.Key(text, Keys.Return);
+                Assert.Equal(3, stops.Items.Count);
+                stops.SelectedIndex = 2;
+                ui.Until(() => stops.Focused);
+                Ui.Click(form, "toggleMenu");
+                text.Text = "없는정류장";
+                distance.SelectedIndex = 0;
+                Ui.Key(text, Keys.Return);
+                ui.Until(() => text.Focused);
+                Ui.Click(form, "toggleMenu");
+                Assert.Equal(-1, stops.SelectedIndex);
+                ui.Close(form);
+            });
+            Ui.Click(ui.Main, "localStationSearchMenu");
+            Assert.Equal("검색결과가 없습니다.", ui.Messages[1]);
         });
     }
 

@@ -14,6 +14,7 @@ INSERT INTO bus_station_info VALUES (1, '시청앞', 309930, 552070);
 INSERT INTO bus_station_info VALUES (2, '숭례문', 309658, 551338);
 INSERT INTO bus_station_info VALUES (3, '서울역', 309254, 550778);
 INSERT INTO bus_station_info VALUES (4, '광화문', 309827, 553125);
+INSERT INTO bus_station_info VALUES (5, '남대문시장', 309500, 551500);
 INSERT INTO subway_line VALUES (1, '1호선', 10);
 INSERT INTO subway_line VALUES (2, '2호선', 51);
 INSERT INTO subway_station VALUES (101, 150, 1, '시청', 309845, 552012, 1, 1, 1, 1,
