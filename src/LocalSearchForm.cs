@@ -96,6 +96,8 @@ namespace NeverMap
 				UpdateProgress("데이터 분석중..", 70);
 				// Cleared before parsing, so a failed parse leaves the list empty.
 				listBox.Items.Clear();
+				// A selection saved on the previous list means nothing on this one.
+				toggleSelectedIndex = -1;
 				MakeLocalList(data);
 
 				// 리스트 뷰 만들기
@@ -118,8 +120,9 @@ namespace NeverMap
 					}
 					listBox.EndUpdate();
 					// Index start-1 is the first row of the page just fetched, so after appending
-					// a page the selection lands on its first new row.
-					listBox.SelectedIndex = start-1;
+					// a page the selection lands on its first new row. A page that replaced a full
+					// list starts at row 0.
+					listBox.SelectedIndex = (start-1 < listBox.Items.Count) ? start-1 : 0;
 
 					// 검색 완료, 리스트 박스로 포커스 이동
 					listBox.Visible = true;

@@ -16,11 +16,12 @@ namespace NeverMap
 		private System.ComponentModel.Container components = null;
 	
 		
-		public LocalUserDBSearchForm() : base(){}
+		public LocalUserDBSearchForm() : base(){ InitializeComponent(); }
 		/// <summary>
-		/// The main form argument is not stored. Both constructors only run the base constructor.
+		/// The main form argument is not stored. Both constructors run the base constructor and
+		/// the designer initialization.
 		/// </summary>
-		public LocalUserDBSearchForm(MainForm main) : base(){}
+		public LocalUserDBSearchForm(MainForm main) : base(){ InitializeComponent(); }
 	
 
 		/// <summary> 

@@ -66,12 +66,16 @@ namespace NeverMap
 
 				//-- euc-kr를 UTF-8글자로 치환한다. (버그 방지)
 				string xmlData = System.Text.Encoding.Default.GetString(data, 0, data.Length);
-				// Only the first "euc-kr", expected in the XML declaration, becomes "UTF-8". That
-				// way the declaration matches the UTF-8 bytes built below.
-				int index = xmlData.IndexOf("euc-kr");
-				string head = xmlData.Substring(0, index);
-				string tail = xmlData.Substring(index + 6);
-				xmlData = head + "UTF-8" + tail;		
+				// Only the first "euc-kr" in any case, expected in the XML declaration, becomes
+				// "UTF-8". That way the declaration matches the UTF-8 bytes built below; a response
+				// that names no euc-kr is left as it is.
+				int index = xmlData.IndexOf("euc-kr", StringComparison.OrdinalIgnoreCase);
+				if(index >= 0)
+				{
+					string head = xmlData.Substring(0, index);
+					string tail = xmlData.Substring(index + 6);
+					xmlData = head + "UTF-8" + tail;
+				}
 				
 				// The text was decoded with the system default code page, so it is re-encoded as
 				// UTF-8 to agree with the rewritten declaration that XmlTextReader reads.

@@ -95,6 +95,33 @@ public class SearchTests
     }
 
     [Fact]
+    public void PlaceSearchDoesNotRestoreSelectionAfterSearchFindingNothing()
+    {
+        Ui.Run(ui =>
+        {
+            ui.Main.display = 3;
+            ui.When<LocalSearchForm>(form =>
+            {
+                TextBox text = Ui.Get<TextBox>(form, "searchText");
+                ListBox list = Ui.Get<ListBox>(form, "listBox");
+                text.Text = "역";
+                Ui.Key(text, Keys.Return);
+                list.SelectedIndex = 2;
+                ui.Until(() => list.Focused);
+                Ui.Click(form, "toggleMenu");
+                text.Text = "없는곳";
+                Ui.Key(text, Keys.Return);
+                ui.Until(() => text.Focused);
+                Ui.Click(form, "toggleMenu");
+                Assert.Equal(-1, list.SelectedIndex);
+                ui.Close(form);
+            });
+            Ui.Click(ui.Main, "menuItem12");
+            Assert.Equal(new[] { "검색결과가 없습니다." }, ui.Messages);
+        });
+    }
+
+    [Fact]
     public void MoreIsOfferedWhileOneResultRemains()
     {
         Ui.Run(ui =>
