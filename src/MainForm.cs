@@ -584,7 +584,8 @@ namespace NeverMap
 
         /// <summary>
         /// Looks for a tile first in the memory cache, then in the local folder, then on the
-        /// network. Returns null when the network gives no data.
+        /// network. Returns null for a row outside the world, and throws when the network gives
+        /// no data.
         /// </summary>
         private Bitmap GetImage(int x, int y) {
             Bitmap bitmap = null;
@@ -602,6 +603,10 @@ namespace NeverMap
             else if (this.mapKind == MapKind.CONG)   path = this.GetCongPath(x, y, false);
             else if (this.mapKind == MapKind.CYWORLD) path = this.GetCyworldPath(x, y, false);
             else if (this.mapKind == MapKind.GOOGLE) path = this.GetGooglePath(x, y, false);
+
+            // A row outside the world has no tile: nothing is requested and nothing is drawn.
+            if (path == "")
+                return bitmap;
 
             byte[] data;
 
@@ -621,11 +626,13 @@ namespace NeverMap
                 if(data != null)
                     this.packet += data.Length;
 
+                // No data from the network fails the paint, which reports it.
                 if (data == null)
-                    return bitmap;
+                    throw new Exception();
 
                 // Downloaded tiles are written to disk only when saving is enabled and a folder is
-                // set. Any write error is ignored, so the tile is still shown.
+                // set. A write error removes the partly written file and is otherwise ignored, so
+                // the tile is still shown.
                 if (saveMapFlag && saveMapPath != "") {
                     System.IO.FileStream fs = null;
                     try {
@@ -639,6 +646,10 @@ namespace NeverMap
                         fs.Close();
                     }
                     catch {
+                        if(fs != null) {
+                            fs.Close();
+                            System.IO.File.Delete(path);
+                        }
                     }
                     finally {
                         if(fs != null) fs.Close();
@@ -675,11 +686,13 @@ namespace NeverMap
             this.queue.Enqueue(key.ToString());
 
             // The queue evicts in first-in, first-out order once the cache holds more than
-            // bufferSize - 3 tiles. It therefore keeps at most 22 bitmaps, and drops the oldest
-            // one regardless of use.
+            // bufferSize - 3 tiles. It therefore keeps at most 22 bitmaps, and drops and disposes
+            // the oldest one regardless of use.
             if (this.queue.Count > bufferSize - 3)
             {
-                this.hash.Remove(this.queue.Dequeue());
+                string oldest = this.queue.Dequeue();
+                ((Bitmap)this.hash[oldest]).Dispose();
+                this.hash.Remove(oldest);
             }
             return bitmap;
         }
@@ -706,6 +719,7 @@ namespace NeverMap
         /// </summary>
         private void DrawPartialImage(System.Drawing.Graphics g, Image img, int x, int y)
         {
+            if (img == null) return;
             int width = 0;
             int height = 0;
 
@@ -785,7 +799,7 @@ namespace NeverMap
             try {
                 // Clears the buffer to white so that missing or cropped tiles do not show the
                 // previous frame.
-                g.FillRectangle(new System.Drawing.SolidBrush(Color.White), new Rectangle(0, 0, this.Width, this.Height));
+                g.FillRectangle(Brushes.White, new Rectangle(0, 0, this.Width, this.Height));
 
                 // 중심 Img를 그림
                 bitmap = this.GetImage(indexX, indexY);               
@@ -881,8 +895,8 @@ namespace NeverMap
 
                 // 가운데 십자표시함
                 int len = 20;
-                g.DrawLine(new Pen(Color.Red), this.Width / 2, this.Height / 2 - len, this.Width / 2, this.Height / 2 + len);
-                g.DrawLine(new Pen(Color.Red), this.Width / 2 - len, this.Height / 2, this.Width / 2 + len, this.Height / 2);
+                g.DrawLine(Pens.Red, this.Width / 2, this.Height / 2 - len, this.Width / 2, this.Height / 2 + len);
+                g.DrawLine(Pens.Red, this.Width / 2 - len, this.Height / 2, this.Width / 2 + len, this.Height / 2);
                 
                 // MapLoaded runs only once, on the first paint that draws without an exception.
                 if(!this.bShowMap)
@@ -891,7 +905,7 @@ namespace NeverMap
             catch(Exception e) 
             {
                 if(!this.bShowMap)
-                    g.FillRectangle(new System.Drawing.SolidBrush(Color.White), new Rectangle(0, 0, this.Width, this.Height));
+                    g.FillRectangle(Brushes.White, new Rectangle(0, 0, this.Width, this.Height));
                 
                 // A failure at the same spot, or before any move, is reported as a network
                 // failure. A failure after a move restores the previous position that MoveMap
@@ -910,6 +924,7 @@ namespace NeverMap
             {
                 // Runs even on failure, so the picture box always shows the buffer and the
                 // progress bar is always hidden.
+                g.Dispose();
                 this.pictureBox.Image = offImage;
 
                 this.progressBar.Visible = false;

@@ -66,6 +66,10 @@ public class OptionForm : System.Windows.Forms.Form
 		{
 			MessageBox.Show("저장되었습니다.");
 		}
+		else
+		{
+			MessageBox.Show("저장에 실패하였습니다.");
+		}
 	}
 
 	private void saveMapSelectButton_Click(object sender, System.EventArgs e)
@@ -367,10 +371,11 @@ public bool SaveProperty()
 	{
 		string propertyPath= System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetModules()[0].FullyQualifiedName) + @"\" + propertyFile;
 		
-		// An existing file keeps its blank, comment and unparsed lines. Each known key is
-		// rewritten as "key : value".
+		// An existing file keeps its blank, comment, unparsed and unknown lines. Each known key is
+		// rewritten as "key : value", and known keys the file lacks are added at its end.
 		if(System.IO.File.Exists(propertyPath))
-		{	streamReader=new System.IO.StreamReader(propertyPath, System.Text.Encoding.GetEncoding(949));
+		{	bool[] written=new bool[PROPERTY_COUNT];
+			streamReader=new System.IO.StreamReader(propertyPath, System.Text.Encoding.GetEncoding(949));
 			memoryStream=new System.IO.MemoryStream();
 			streamWriter=new System.IO.StreamWriter(memoryStream, System.Text.Encoding.GetEncoding(949));
 
@@ -389,13 +394,24 @@ public bool SaveProperty()
 					streamWriter.WriteLine();
 					continue;
 				}
-				for(int i=0;i<PROPERTY_COUNT;i++)
+				int i;
+				for(i=0;i<PROPERTY_COUNT;i++)
 				{	if(keyValue[0].Trim()==propertyList[i,0])
 					{	streamWriter.Write(propertyList[i,0]+" : "+propertyList[i,2]);
 						streamWriter.WriteLine();
+						written[i]=true;
 						break;
 					}
 				}
+				if(i==PROPERTY_COUNT)
+				{	streamWriter.Write(line);
+					streamWriter.WriteLine();
+				}
+			}
+			for(int i=0;i<PROPERTY_COUNT;i++)
+			{	if(written[i]) continue;
+				streamWriter.Write(propertyList[i,0]+" : "+propertyList[i,2]);
+				streamWriter.WriteLine();
 			}
 			streamReader.Close();
 		}
@@ -429,7 +445,7 @@ public bool SaveProperty()
         }
 	catch
 	{
-		// Any failure returns false. The caller then shows no message.
+		// Any failure returns false; the settings screen then reports it.
 		return false;
 	}
 	finally

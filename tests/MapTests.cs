@@ -96,6 +96,25 @@ public class MapTests
     }
 
     [Fact]
+    public void GoogleAtCoarsestZoomLeavesRowsOutsideTheWorldWhite()
+    {
+        Ui.Run(ui =>
+        {
+            Ui.Click(ui.Main, "connectMenu");
+            Ui.Click(ui.Main, "fullScreenMenu");
+            ui.Until(() => ui.Main.Height > 400);
+            Ui.Key(ui.Main, Keys.D3);
+            for (int i = 0; i < 17; i++) Ui.Key(ui.Main, Keys.D1);
+            Assert.Equal(17, ui.Main.zoom);
+            Assert.Empty(ui.Messages);
+            // Seoul lies in the top row of the two, so the screen's top edge is above the world.
+            Bitmap map = Shown(ui);
+            Assert.Equal(Color.White.ToArgb(), map.GetPixel(map.Width / 2, 2).ToArgb());
+            Assert.Equal(Color.FromArgb(255, 0, 0).ToArgb(), map.GetPixel(map.Width / 2, map.Height / 2 - 10).ToArgb());
+        });
+    }
+
+    [Fact]
     public void SaveScreenWritesChosenFormatUnderChosenName()
     {
         string dir = Path.Combine(Path.GetTempPath(), "map-shot");
