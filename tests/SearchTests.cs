@@ -106,14 +106,7 @@ public class SearchTests
                 ListBox list = Ui.Get<ListBox>(form, "listBox");
                 text.Text = "역";
                 Ui.Key(text, Keys.Return);
-                list.SelectedIndex = 2;
-                ui.Until(() => list.Focused);
-                Ui.Click(form, "toggleMenu");
-                text.Text = "없는곳";
-                Ui.Key(text, Keys.Return);
-                ui.Until(() => text.Focused);
-                Ui.Click(form, "toggleMenu");
-                Assert.Equal(-1, list.SelectedIndex);
+                ui.ToggleBackAfterSearchFindingNothing(form, text, list, "없는곳");
                 ui.Close(form);
             });
             Ui.Click(ui.Main, "menuItem12");

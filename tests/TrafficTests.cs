@@ -173,14 +173,7 @@ public class TrafficTests
                 tabs.SelectedIndex = 0;
                 text.Text = "1";
                 Ui.Key(text, Keys.Return);
-                routes.SelectedIndex = 2;
-                ui.Until(() => routes.Focused);
-                Ui.Click(form, "toggleMenu");
-                text.Text = "없는노선";
-                Ui.Key(text, Keys.Return);
-                ui.Until(() => text.Focused);
-                Ui.Click(form, "toggleMenu");
-                Assert.Equal(-1, routes.SelectedIndex);
+                ui.ToggleBackAfterSearchFindingNothing(form, text, routes, "없는노선");
                 ui.Close(form);
             });
             Ui.Click(ui.Main, "localBusSearchMenu");
@@ -199,7 +192,6 @@ public class TrafficTests
             {
                 TextBox text = Ui.Get<TextBox>(form, "searchText");
                 ListBox stops = Ui.Get<ListBox>(form, "listBox");
-                ComboBox distance = Ui.Get<ComboBox>(form, "distanceComboBox");
                 // Enter in the result list before any search.
                 Ui.Key(stops, Keys.Return);
 
@@ -213,18 +205,10 @@ public class TrafficTests
                 // A stop selected before a search that finds nothing is not restored.
                 Ui.Get<TabControl>(form, "tabControl1").SelectedIndex = 0;
                 text.Text = "";
-                distance.SelectedIndex = 10;
+                Ui.Get<ComboBox>(form, "distanceComboBox").SelectedIndex = 10;
                 Ui.Key(text, Keys.Return);
                 Assert.Equal(3, stops.Items.Count);
-                stops.SelectedIndex = 2;
-                ui.Until(() => stops.Focused);
-                Ui.Click(form, "toggleMenu");
-                text.Text = "없는정류장";
-                distance.SelectedIndex = 0;
-                Ui.Key(text, Keys.Return);
-                ui.Until(() => text.Focused);
-                Ui.Click(form, "toggleMenu");
-                Assert.Equal(-1, stops.SelectedIndex);
+                ui.ToggleBackAfterSearchFindingNothing(form, text, stops, "없는정류장");
                 ui.Close(form);
             });
             Ui.Click(ui.Main, "localStationSearchMenu");

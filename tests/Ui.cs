@@ -170,6 +170,20 @@ public class Ui
         Get<MenuItem>(owner, menuItem).PerformClick();
     }
 
+    /// <summary>Selects the third result, toggles to the search box, runs a search that finds
+    /// nothing and toggles back: the saved selection is not restored on the empty list.</summary>
+    public void ToggleBackAfterSearchFindingNothing(Form form, TextBox text, ListBox list, string query)
+    {
+        list.SelectedIndex = 2;
+        Until(() => list.Focused);
+        Click(form, "toggleMenu");
+        text.Text = query;
+        Key(text, Keys.Return);
+        Until(() => text.Focused);
+        Click(form, "toggleMenu");
+        Assert.Equal(-1, list.SelectedIndex);
+    }
+
     /// <summary>Presses a key on a control: its KeyDown handlers run as for a real key.</summary>
     public static void Key(Control control, Keys key)
     {
