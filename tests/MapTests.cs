@@ -125,6 +125,9 @@ public class MapTests
         {
             Ui.Click(ui.Main, "connectMenu");
             FileDialog dialog = Ui.Get<FileDialog>(ui.Main, "saveFileDialog");
+            // Mono's dialog opens in the last folder its home settings keep, else the Desktop,
+            // and refuses a save while that folder is missing: start it in a folder that is there.
+            dialog.InitialDirectory = dir;
             ui.WhenFileDialog(dialog, file, d => Ui.Get<ComboBox>(d, "fileTypeComboBox").SelectedIndex = 2);
             Ui.Click(ui.Main, "saveMenu");
             Assert.Equal(new[] { "이미지를 " + file + "에 저장하였습니다." }, ui.Messages);
