@@ -83,7 +83,7 @@ namespace NeverMap
 
         private int oldX, oldY;
         private bool bShowMap;
-        private bool bPaintAfterReapaint = true;
+        private bool bPaintAfterRepaint = true;
 
         public int packet;
 
@@ -93,7 +93,7 @@ namespace NeverMap
             public int positionX, positionY;
         }
 
-        private int[] cywolrd_zoom_tile_length = {7267,3633,1816,908,454,227,113,56,28,14};
+        private int[] cyworld_zoom_tile_length = {7267,3633,1816,908,454,227,113,56,28,14};
         private double[] cyworld_zoom_tile_width = {
                                                      55.04,
                                                      110.08,
@@ -253,12 +253,12 @@ namespace NeverMap
                 // The source point is shifted by 10 units in x before the two-step conversion into
                 // the Cong system.
                 Coord point = new Coord(this.posX - 10, this.posY);
-				Coord naverCoord = new Coord();
+				Coord googleCoord = new Coord();
 
-                naverCoord = naver2google.Conv(point, naverCoord);
+                googleCoord = naver2google.Conv(point, googleCoord);
 
                 Coord congCoord = new Coord();
-				congCoord = google2cong.Conv(naverCoord, congCoord);
+				congCoord = google2cong.Conv(googleCoord, congCoord);
 
 				double convX = congCoord.x; 
 				double convY = congCoord.y;
@@ -314,7 +314,7 @@ namespace NeverMap
                 googleCoord = naver2google.Conv(naverCoord, googleCoord);
                 // Google tiles are indexed from the top-left, so this branch places the tile with
                 // a plain y offset and does not flip it as the other kinds do.
-                Point point = this.coord2title(googleCoord.x, googleCoord.y, zoom);
+                Point point = this.coord2tile(googleCoord.x, googleCoord.y, zoom);
 
                 startImage.indexX = point.X;
                 startImage.indexY = point.Y;
@@ -357,16 +357,16 @@ namespace NeverMap
         /// Returns the Google tile column and row for a longitude and latitude at level z. The
         /// world is 2^(26 - z) pixels wide, because 18 is added to log2(256) = 8.
         /// </summary>
-        private System.Drawing.Point coord2title(double lon, double lat, int z)
+        private System.Drawing.Point coord2tile(double lon, double lat, int z)
         {
             double PI = 3.141592653589793;
             double MercatorLimitX = Math.Pow(2, (18 + Math.Log(NeverMap.MainForm.TILE_SIZE) / Math.Log(2)) - z);
             double MercatorLimitY = MercatorLimitX / 2;
-            double lonsPerPixel = Math.Abs((double)(-180 - lon));
+            double lonFromWest = Math.Abs((double)(-180 - lon));
             double xDeltaPerLon = MercatorLimitX / 360;
             double deltaAtLat = MercatorLimitX / (2 * PI);
 
-            double x = lonsPerPixel * xDeltaPerLon;
+            double x = lonFromWest * xDeltaPerLon;
             double xTileNum = x / NeverMap.MainForm.TILE_SIZE;
             double xTileId = Math.Floor(xTileNum);
 
@@ -550,9 +550,9 @@ namespace NeverMap
 
             path += (zoom+1) + pad;
 
-            // cywolrd_zoom_tile_length has 10 entries, so zoom must stay between 0 and 9.
+            // cyworld_zoom_tile_length has 10 entries, so zoom must stay between 0 and 9.
             // zoomMinMax caps Cyworld at 9.
-            int index = y*cywolrd_zoom_tile_length[zoom] + x;
+            int index = y*cyworld_zoom_tile_length[zoom] + x;
 
             if (index > 999) {
                 path += (index / 1000) + "000" + pad;
@@ -767,10 +767,10 @@ namespace NeverMap
         private void PaintMap() {
             // One-shot full refresh. It is set before zoom, map or dialog changes so that leftover
             // content is cleared first.
-            if (this.bPaintAfterReapaint)
+            if (this.bPaintAfterRepaint)
             {
                 this.Refresh();
-                this.bPaintAfterReapaint = false;
+                this.bPaintAfterRepaint = false;
             }
 
             this.progressBar.Value = 10;
@@ -956,7 +956,7 @@ namespace NeverMap
             Visible = true;
             this.Refresh();
             
-            this.bPaintAfterReapaint = true;
+            this.bPaintAfterRepaint = true;
             PaintMap();
             this.recentSearchForm = form;
         }
@@ -1004,7 +1004,7 @@ namespace NeverMap
 
         private void connectMenu_Click(object sender, System.EventArgs e)
         {
-            this.bPaintAfterReapaint = true;
+            this.bPaintAfterRepaint = true;
             PaintMap();
         }
 
@@ -1016,7 +1016,7 @@ namespace NeverMap
         {
             zoom--;
             if (zoomChange()) {
-                this.bPaintAfterReapaint = true;
+                this.bPaintAfterRepaint = true;
                 MovePaintMap(this.posX, this.posY);
             }
         }
@@ -1063,7 +1063,7 @@ namespace NeverMap
             
             zoom++;
             if (zoomChange()) {
-                this.bPaintAfterReapaint = true;
+                this.bPaintAfterRepaint = true;
                 MovePaintMap(this.posX, this.posY);
             }
 
@@ -1119,7 +1119,7 @@ namespace NeverMap
             }
         }
 
-        private void infoMemu_Click(object sender, System.EventArgs e)
+        private void infoMenu_Click(object sender, System.EventArgs e)
         {
             string str = "패킷 : " + this.packet + " byte " + "\n          (" + this.packet/1024 + " Kb)";
 
@@ -1170,7 +1170,7 @@ namespace NeverMap
             this.mapKind = changedMap;
             // Re-clamps zoom, because each map kind has its own limits.
             zoomChange();
-            this.bPaintAfterReapaint = true;
+            this.bPaintAfterRepaint = true;
             PaintMap();
         }
 
@@ -1484,7 +1484,7 @@ namespace NeverMap
             // info
             // 
             this.info.Text = "정보";
-            this.info.Click += new System.EventHandler(this.infoMemu_Click);
+            this.info.Click += new System.EventHandler(this.infoMenu_Click);
             // 
             // menuItem11
             // 
