@@ -301,11 +301,11 @@ namespace NeverMap
 				startImage.indexX = (int)(tileX/realScale);
 				startImage.indexY = (int)(tileY/realScale);
 
-				int ax = (int)((tileX % realScale)*256/realScale);
-				int ay = (int)((tileY % realScale)*256/realScale);
+				int ax = (int)((tileX % realScale)*TILE_SIZE/realScale);
+				int ay = (int)((tileY % realScale)*TILE_SIZE/realScale);
 
-				startImage.positionX = (int)((this.Width / 2) - ax);
-				startImage.positionY = (int)(this.Height - TILE_SIZE - (this.Height / 2 - ay));
+				startImage.positionX = (this.Width / 2) - ax;
+				startImage.positionY = this.Height - TILE_SIZE - (this.Height / 2 - ay);
 
             } else if (mapKind == MapKind.GOOGLE) {
                 Coord naverCoord = new Coord(this.posX, this.posY);
@@ -323,8 +323,8 @@ namespace NeverMap
                 int ax = point.X;
                 int ay = point.Y;
 
-                startImage.positionX = (int)((this.Width / 2) - (ax));
-                startImage.positionY = (int)((this.Height / 2) - (ay));
+                startImage.positionX = (this.Width / 2) - ax;
+                startImage.positionY = (this.Height / 2) - ay;
             }
 
             return startImage;
@@ -348,29 +348,28 @@ namespace NeverMap
             lng = lng / 360.0 + 0.5;
             lat = 0.5 - Math.Log(Math.Tan((Math.PI / 4) + (lat * Math.PI) / 360.0)) / Math.PI / 2;
 
-            double MapSize = (1 << (MAX_ZOOM - zoom)) * NeverMap.MainForm.TILE_SIZE;
+            double MapSize = (1 << (MAX_ZOOM - zoom)) * TILE_SIZE;
 
-            return new System.Drawing.Point((int)(lng * MapSize) % NeverMap.MainForm.TILE_SIZE, (int)(lat * MapSize) % NeverMap.MainForm.TILE_SIZE);
+            return new System.Drawing.Point((int)(lng * MapSize) % TILE_SIZE, (int)(lat * MapSize) % TILE_SIZE);
         }
 
         /// <summary>
         /// Returns the Google tile column and row for a longitude and latitude at level z. The
-        /// world is 2^(26 - z) pixels wide, because 18 is added to log2(256) = 8.
+        /// world is 2^(26 - z) pixels wide, because MAX_ZOOM (18) is added to log2(TILE_SIZE) = 8.
         /// </summary>
         private System.Drawing.Point coord2tile(double lon, double lat, int z)
         {
-            double PI = 3.141592653589793;
-            double MercatorLimitX = Math.Pow(2, (18 + Math.Log(NeverMap.MainForm.TILE_SIZE) / Math.Log(2)) - z);
+            double MercatorLimitX = Math.Pow(2, (MAX_ZOOM + Math.Log(TILE_SIZE) / Math.Log(2)) - z);
             double MercatorLimitY = MercatorLimitX / 2;
-            double lonFromWest = Math.Abs((double)(-180 - lon));
+            double lonFromWest = Math.Abs(-180 - lon);
             double xDeltaPerLon = MercatorLimitX / 360;
-            double deltaAtLat = MercatorLimitX / (2 * PI);
+            double deltaAtLat = MercatorLimitX / (2 * Math.PI);
 
             double x = lonFromWest * xDeltaPerLon;
-            double xTileNum = x / NeverMap.MainForm.TILE_SIZE;
+            double xTileNum = x / TILE_SIZE;
             double xTileId = Math.Floor(xTileNum);
 
-            double temp = Math.Sin((double)(lat * (PI / 180)));
+            double temp = Math.Sin(lat * (Math.PI / 180));
             // The sine of the latitude is clamped to ±0.9999. At exactly ±1 the log term divides
             // by zero, or takes the log of zero, near the poles.
             if (temp > 0.9999)
@@ -382,7 +381,7 @@ namespace NeverMap
                 temp = -0.9999;
             }
             double y = (MercatorLimitY + 0.5 * Math.Log((1 + temp) / (1 - temp)) * (-deltaAtLat));
-            double yTileNum = Math.Floor((double)(y / NeverMap.MainForm.TILE_SIZE));
+            double yTileNum = Math.Floor(y / TILE_SIZE);
 
             y = Math.Round(y);
             x = Math.Round(x);
@@ -682,8 +681,8 @@ namespace NeverMap
             }
             // Add throws on a duplicate key. The Contains check above keeps a key from being added
             // twice while it is still cached.
-            this.hash.Add(key.ToString(), bitmap);
-            this.queue.Enqueue(key.ToString());
+            this.hash.Add(key, bitmap);
+            this.queue.Enqueue(key);
 
             // The queue evicts in first-in, first-out order once the cache holds more than
             // bufferSize - 3 tiles. It therefore keeps at most 22 bitmaps, and drops and disposes
@@ -902,7 +901,7 @@ namespace NeverMap
                 if(!this.bShowMap)
                    MapLoaded();
             }
-            catch(Exception e) 
+            catch
             {
                 if(!this.bShowMap)
                     g.FillRectangle(Brushes.White, new Rectangle(0, 0, this.Width, this.Height));
@@ -915,7 +914,6 @@ namespace NeverMap
                 }
                 else {
                     MessageBox.Show("이미지 얻기 실패");
-                    string emsg = e.StackTrace;                    
                     posX = oldX;
                     posY = oldY;
                 }
@@ -988,7 +986,7 @@ namespace NeverMap
             // Cyworld tile widths do not follow meterOfPixel, so its scale is taken per pixel from
             // the tile width instead.
             if (this.mapKind == MapKind.CYWORLD)
-                mapScale = this.cyworld_zoom_tile_width[zoom]/256;
+                mapScale = this.cyworld_zoom_tile_width[zoom]/TILE_SIZE;
            
             if(zoom != -1) {
                 offsetX = (int)(((e.X) - (this.offImage.Width / 2))*mapScale);
