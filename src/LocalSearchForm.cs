@@ -149,8 +149,8 @@ namespace NeverMap
 		{
 			try {
 
-				MemoryStream fs = new MemoryStream(data);
-				XmlTextReader xmlReader = new XmlTextReader(fs);
+				MemoryStream ms = new MemoryStream(data);
+				XmlTextReader xmlReader = new XmlTextReader(ms);
 				// With no resolver, external references in the response are not fetched.
 				xmlReader.XmlResolver = null;
 				xmlReader.WhitespaceHandling = WhitespaceHandling.None;
@@ -158,7 +158,7 @@ namespace NeverMap
 
 				int display = 0;
 				int localCount = 0;
-				List<Local> temp= null; 
+				List<Local> page= null; 
 				Local local = null;
 
 				while (xmlReader.Read()) {
@@ -175,14 +175,14 @@ namespace NeverMap
 						resultTotalSearchCount = Int32.Parse(xmlReader.Value);
 						// A zero total yields an empty list, which Search reports as no results.
 						if (resultTotalSearchCount == 0) {
-							temp = new List<Local>(display);
+							page = new List<Local>(display);
 							break;
 						}
 
 					} else if (xmlReader.IsStartElement() && xmlReader.Name == "display") {
 						xmlReader.Read();
 						display = Int32.Parse(xmlReader.Value);
-						temp = new List<Local>(display);
+						page = new List<Local>(display);
 						if (display == 0) {
 							break;
 						}
@@ -209,7 +209,7 @@ namespace NeverMap
 					} else if (xmlReader.IsStartElement() && xmlReader.Name == "mapy") {
 						xmlReader.Read();
 						local.y = Int32.Parse(xmlReader.Value);						
-						temp.Add(local);
+						page.Add(local);
 
 						localCount++;
 						// Stops after the number of items the response announced in display.
@@ -222,9 +222,9 @@ namespace NeverMap
 				// Further pages are appended while the list holds fewer than MaxListSize entries;
 				// otherwise the list is replaced by this page.
 				if (bMoreSearch && localList.Count < MaxListSize) {
-					localList.AddRange(temp);
+					localList.AddRange(page);
 				} else {
-					localList = temp;
+					localList = page;
 				}
 
 			} catch {

@@ -369,18 +369,18 @@ namespace NeverMap
             double xTileNum = x / TILE_SIZE;
             double xTileId = Math.Floor(xTileNum);
 
-            double temp = Math.Sin(lat * (Math.PI / 180));
+            double sinLat = Math.Sin(lat * (Math.PI / 180));
             // The sine of the latitude is clamped to ±0.9999. At exactly ±1 the log term divides
             // by zero, or takes the log of zero, near the poles.
-            if (temp > 0.9999)
+            if (sinLat > 0.9999)
             {
-                temp = 0.9999;
+                sinLat = 0.9999;
             }
-            if (temp < -0.9999)
+            if (sinLat < -0.9999)
             {
-                temp = -0.9999;
+                sinLat = -0.9999;
             }
-            double y = (MercatorLimitY + 0.5 * Math.Log((1 + temp) / (1 - temp)) * (-deltaAtLat));
+            double y = (MercatorLimitY + 0.5 * Math.Log((1 + sinLat) / (1 - sinLat)) * (-deltaAtLat));
             double yTileNum = Math.Floor(y / TILE_SIZE);
 
             y = Math.Round(y);
