@@ -29,10 +29,10 @@ namespace NeverMap
 
             char[] cs = query.ToCharArray();
             int byteCnt = enc.GetByteCount(cs, 0, cs.Length, false);
-            byte[] utf8Bytes = new byte[byteCnt];
-            int bytes = enc.GetBytes(cs, 0, cs.Length, utf8Bytes, 0, true);
+            byte[] bytes = new byte[byteCnt];
+            enc.GetBytes(cs, 0, cs.Length, bytes, 0, true);
 
-            foreach (byte b in utf8Bytes)
+            foreach (byte b in bytes)
             {
                 result += "%";
                 result += b.ToString("X2");
@@ -47,8 +47,7 @@ namespace NeverMap
         public String GetConnectString()
         {
             // trafficDBFilename must be set first. A null name gives just "Data Source=".
-            String str = "Data Source=" + this.trafficDBFilename;
-            return str;
+            return "Data Source=" + this.trafficDBFilename;
         }
 
         // 버스 종류 알기

@@ -290,7 +290,7 @@ private void AssignVariable()
 	else
 		main.saveMapPath = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetModules()[0].FullyQualifiedName) + @"\" + propertyList[8, 2].Trim();
 	// Only the exact lowercase "true" turns the flag on.
-	main.saveMapFlag=(propertyList[9,2].Trim()=="true"?true:false);
+	main.saveMapFlag=(propertyList[9,2].Trim()=="true");
 	main.mapKind=main.GetMapKindFromString(propertyList[10,2].Trim());
 }
 
@@ -305,7 +305,7 @@ private void AssignPropertyValue()
 			propertyList[6,2]  = main.display+"";
 			propertyList[7,2] = main.logic.trafficDBFilename;
 			propertyList[8,2]  = main.saveMapPath;
-			propertyList[9,2]  = main.saveMapFlag==true?"true":"false";
+			propertyList[9,2]  = main.saveMapFlag?"true":"false";
 			propertyList[10,2] = main.GetMapKindStringFromValue();
 }
                        
@@ -365,7 +365,6 @@ public bool SaveProperty()
 	System.IO.StreamReader streamReader=null;
 	System.IO.MemoryStream memoryStream=null;
 	System.IO.StreamWriter streamWriter=null;
-	System.IO.FileStream fileStream = null;
 
 	try
 	{
@@ -430,7 +429,7 @@ public bool SaveProperty()
 		// The whole text is built in memory first, because the file is deleted before it is
 		// written again.
 		System.IO.File.Delete(propertyPath);
-		System.IO.StreamWriter s9=new System.IO.StreamWriter(propertyPath, false,System.Text.Encoding.UTF8);
+		System.IO.StreamWriter fileWriter=new System.IO.StreamWriter(propertyPath, false,System.Text.Encoding.UTF8);
 		
 		byte[] b= memoryStream.ToArray();
 		// The buffer is decoded back to text with the same code page used to read the file, then
@@ -438,8 +437,8 @@ public bool SaveProperty()
 		string str= System.Text.Encoding.GetEncoding(949).GetString(b,0,b.Length);
 		char[] c=str.ToCharArray();
 		
-		s9.Write(c,0,c.Length);
-		s9.Flush();	s9.Close();
+		fileWriter.Write(c,0,c.Length);
+		fileWriter.Flush();	fileWriter.Close();
 		
 		return true;
         }
@@ -453,7 +452,6 @@ public bool SaveProperty()
 		if(streamReader!=null) streamReader.Close();
 		if(memoryStream!=null) memoryStream.Close();
 		if(streamWriter!=null) streamWriter.Close();
-		if(fileStream!=null) fileStream.Close();
 	}
 	
 }
