@@ -296,8 +296,8 @@ namespace NeverMap {
 			this.Menu = this.mainMenu1;
 			this.Name = "LocalStationSearchForm";
 			this.Text = "네버맵";
-			this.Closed += new System.EventHandler(LocalBusSearchForm_Closed);
-			this.Activated += new System.EventHandler(LocalBusSearchForm_Activated);
+			this.Closed += new System.EventHandler(LocalStationSearchForm_Closed);
+			this.Activated += new System.EventHandler(LocalStationSearchForm_Activated);
 			this.tabControl1.ResumeLayout(false);
 			this.searchTabPage.ResumeLayout(false);
 			this.panel2.ResumeLayout(false);
@@ -714,7 +714,7 @@ namespace NeverMap {
 		/// afterForm request addressed to this form is consumed once: an int[] opens stop info at
 		/// those x,y, and a string runs a name search.
 		/// </summary>
-		private void LocalBusSearchForm_Activated(object sender, System.EventArgs e) {
+		private void LocalStationSearchForm_Activated(object sender, System.EventArgs e) {
             this.main.Visible = false;
 
 			if(this.main.afterForm == this) {
@@ -730,7 +730,7 @@ namespace NeverMap {
 			}
 		}
 
-		private void LocalBusSearchForm_Closed(object sender, System.EventArgs e) {
+		private void LocalStationSearchForm_Closed(object sender, System.EventArgs e) {
 			this.main.Visible = true;
 		}
 

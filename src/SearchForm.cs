@@ -82,9 +82,8 @@ namespace NeverMap
 				encoder = System.Text.Encoding.UTF8.GetEncoder();
 				char[] chars = xmlData.ToCharArray();
 				int count = encoder.GetByteCount(chars, 0, chars.Length, false);
-				byte[] data2 = new byte[count];
-				encoder.GetBytes(chars, 0, chars.Length, data2, 0, true);
-				data = data2;
+				data = new byte[count];
+				encoder.GetBytes(chars, 0, chars.Length, data, 0, true);
 				
 				this.MakeAddressList(data);
 				

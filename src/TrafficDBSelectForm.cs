@@ -186,15 +186,15 @@ namespace NeverMap
         }
 
         /// <summary>
-        /// Validates the file at str by counting rows in four tables, then saves it as the default
-        /// DB only if every count succeeds.
+        /// Validates the file at filename by counting rows in four tables, then saves it as the
+        /// default DB only if every count succeeds.
         /// </summary>
-        public void DBCheck(String str)
+        public void DBCheck(String filename)
         {
-            string commandStr = "Data Source=" + str;
+            string connectionStr = "Data Source=" + filename;
             // The filename is stored before the check runs, so a file that fails the check still
             // stays in logic.
-            main.logic.trafficDBFilename = str;
+            main.logic.trafficDBFilename = filename;
 
             SqlCeConnection connection = null;
             SqlCeCommand command = null;
@@ -206,7 +206,7 @@ namespace NeverMap
                 // Value 0 makes the progress bar and label visible before the first step is shown.
                 UpdateProgress(null, 0);
                 UpdateProgress("DB 접속", 10);
-                connection = new SqlCeConnection(commandStr);
+                connection = new SqlCeConnection(connectionStr);
                 connection.Open();
 
                 command = connection.CreateCommand();
