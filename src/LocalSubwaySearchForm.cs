@@ -537,7 +537,7 @@ namespace NeverMap
 					total++;
 				resultSet.ReadFirst();
 
-				string temp = "";
+				string listStr = "";
 				if (total > 0)
 				{
 					this.UpdateProgress("목록 생성중(0/" + total + ")", 30);
@@ -550,11 +550,11 @@ namespace NeverMap
 						count++;
 						// Numbers below 10 get a leading zero, e.g. 7 becomes "07. name (line)".
 						if (count < 10)
-							temp = "0" + count;
+							listStr = "0" + count;
 						else
-							temp = "" + count;
-						temp = temp + ". " + resultSet.GetString(1);
-						temp = temp + " (" + resultSet.GetString(2) + ")";
+							listStr = "" + count;
+						listStr = listStr + ". " + resultSet.GetString(1);
+						listStr = listStr + " (" + resultSet.GetString(2) + ")";
 
 						// List building covers 0..65 of the bar, e.g. the 13th of 20 rows gives
 						// 13*65/20 = 42; the bar is only refreshed when the value is a multiple of
@@ -562,7 +562,7 @@ namespace NeverMap
 						percent = (count * 65) / total;
 						if (percent % 5 == 0)
 							this.UpdateProgress("목록 생성중(" + count + "/" + total + ")", percent);
-						this.listBox.Items.Add(temp);
+						this.listBox.Items.Add(listStr);
 						
 					} while(resultSet.Read());
 				}
@@ -605,14 +605,14 @@ namespace NeverMap
 		 * info
 		 */
 
-		public void ShowSubwayStationInfo(string[] tt)
+		public void ShowSubwayStationInfo(string[] station)
 		{
 			// Switches to the first info tab before loading, so the toggle menu sees a non-search
 			// tab once showSid is set.
 			this.tabControl1.SelectedIndex = 1;
 
-			int sid = int.Parse(tt[0]);
-			string lineStr = tt[1];
+			int sid = int.Parse(station[0]);
+			string lineStr = station[1];
 
 			SqlCeConnection conn = null;
 			SqlCeCommand cmd = null;
@@ -660,41 +660,41 @@ namespace NeverMap
 				int lineCount = 0;
 				int dx = 15;
 				
-				Label testLabel = this.GetLabel("- 주소: " + resultSet.GetString(9));
-				testLabel.Location = new Point(x, y + dy * (lineCount++));
-				this.p1.Controls.Add(testLabel);
+				Label label = this.GetLabel("- 주소: " + resultSet.GetString(9));
+				label.Location = new Point(x, y + dy * (lineCount++));
+				this.p1.Controls.Add(label);
 				
-				testLabel = this.GetLabel("- 전화번호: " + resultSet.GetString(10));
-				testLabel.Location = new Point(x, y + dy * (lineCount++));
-				this.p1.Controls.Add(testLabel);
+				label = this.GetLabel("- 전화번호: " + resultSet.GetString(10));
+				label.Location = new Point(x, y + dy * (lineCount++));
+				this.p1.Controls.Add(label);
 				
-				testLabel = this.GetLabel("- 이용정보");
-				testLabel.Location = new Point(x, y + dy * (lineCount++));
-				this.p1.Controls.Add(testLabel);
+				label = this.GetLabel("- 이용정보");
+				label.Location = new Point(x, y + dy * (lineCount++));
+				this.p1.Controls.Add(label);
 				
-				testLabel = this.GetLabel("플랫폼: " + resultSet.GetString(11));
-				testLabel.Location = new Point(x + dx, y + dy * (lineCount++));
-				this.p1.Controls.Add(testLabel);
+				label = this.GetLabel("플랫폼: " + resultSet.GetString(11));
+				label.Location = new Point(x + dx, y + dy * (lineCount++));
+				this.p1.Controls.Add(label);
 				
-				testLabel = this.GetLabel("출구정보: " + resultSet.GetString(12));
-				testLabel.Location = new Point(x + dx, y + dy * (lineCount++));
-				this.p1.Controls.Add(testLabel);
+				label = this.GetLabel("출구정보: " + resultSet.GetString(12));
+				label.Location = new Point(x + dx, y + dy * (lineCount++));
+				this.p1.Controls.Add(label);
 
-				testLabel = this.GetLabel("화장실: " + resultSet.GetString(13));
-				testLabel.Location = new Point(x + dx, y + dy * (lineCount++));
-				this.p1.Controls.Add(testLabel);
+				label = this.GetLabel("화장실: " + resultSet.GetString(13));
+				label.Location = new Point(x + dx, y + dy * (lineCount++));
+				this.p1.Controls.Add(label);
 
-				testLabel = this.GetLabel("내리는 문 위치: " + resultSet.GetString(14));
-				testLabel.Location = new Point(x + dx, y + dy * (lineCount++));
-				this.p1.Controls.Add(testLabel);
+				label = this.GetLabel("내리는 문 위치: " + resultSet.GetString(14));
+				label.Location = new Point(x + dx, y + dy * (lineCount++));
+				this.p1.Controls.Add(label);
 				
-				testLabel = this.GetLabel("반대편 횡단: " + resultSet.GetString(15));
-				testLabel.Location = new Point(x + dx, y + dy * (lineCount++));
-				this.p1.Controls.Add(testLabel);
+				label = this.GetLabel("반대편 횡단: " + resultSet.GetString(15));
+				label.Location = new Point(x + dx, y + dy * (lineCount++));
+				this.p1.Controls.Add(label);
 				
-				testLabel = this.GetLabel("현장사무소: " + resultSet.GetString(16));
-				testLabel.Location = new Point(x + dx, y + dy * (lineCount++));
-				this.p1.Controls.Add(testLabel);
+				label = this.GetLabel("현장사무소: " + resultSet.GetString(16));
+				label.Location = new Point(x + dx, y + dy * (lineCount++));
+				this.p1.Controls.Add(label);
 				
                 this.UpdateProgress("환승정보 확인중", 40);
 
@@ -703,9 +703,9 @@ namespace NeverMap
 					// The extra 5 pixels, and the 3 added per transfer pair, separate blocks; y
 					// and lineCount together give each label's vertical position.
 					y += 5;
-					testLabel = this.GetLabel("- 최단환승");
-					testLabel.Location = new Point(x, y + dy * (lineCount++));
-					this.p1.Controls.Add(testLabel);
+					label = this.GetLabel("- 최단환승");
+					label.Location = new Point(x, y + dy * (lineCount++));
+					this.p1.Controls.Add(label);
 
 					cmd.CommandText =
 						"SELECT direction, position " +
@@ -718,17 +718,17 @@ namespace NeverMap
 					resultSet = cmd.ExecuteResultSet(ResultSetOptions.None);
 					while (resultSet.Read())
 					{
-						testLabel = this.GetLabel(resultSet.GetString(0));
-						testLabel.Location = new Point(0, y + dy * (lineCount++));
-						testLabel.Size = new Size(240, testLabel.Size.Height);
-						testLabel.TextAlign = ContentAlignment.TopCenter;
-						this.p1.Controls.Add(testLabel);
+						label = this.GetLabel(resultSet.GetString(0));
+						label.Location = new Point(0, y + dy * (lineCount++));
+						label.Size = new Size(240, label.Size.Height);
+						label.TextAlign = ContentAlignment.TopCenter;
+						this.p1.Controls.Add(label);
 						
-						testLabel = this.GetLabel(resultSet.GetString(1));
-						testLabel.Location = new Point(0, y + dy * (lineCount++));
-						testLabel.Size = new Size(240, testLabel.Size.Height);
-						testLabel.TextAlign = ContentAlignment.TopCenter;
-						this.p1.Controls.Add(testLabel);
+						label = this.GetLabel(resultSet.GetString(1));
+						label.Location = new Point(0, y + dy * (lineCount++));
+						label.Size = new Size(240, label.Size.Height);
+						label.TextAlign = ContentAlignment.TopCenter;
+						this.p1.Controls.Add(label);
 						y += 3;
 					}		
 				}
@@ -759,10 +759,10 @@ namespace NeverMap
 					{
 						showStr += resultSet.GetInt32(0) + "번 출구\r\n";					
 
-						string[] temp = resultSet.GetString(1).Split('|');
-						for (int i = 0; i < temp.Length - 1; i++)
+						string[] exitLines = resultSet.GetString(1).Split('|');
+						for (int i = 0; i < exitLines.Length - 1; i++)
 						{
-							showStr += blank3 + temp[i] + "\r\n";
+							showStr += blank3 + exitLines[i] + "\r\n";
 						}
 						showStr += "\r\n";
 					}
@@ -795,11 +795,11 @@ namespace NeverMap
 						// the last train.
 						showStr += resultSet.GetString(0) + "  " + (resultSet.GetInt32(1) == 1 ? "첫차" : "막차") + "\r\n";					
 
-						string[] temp = resultSet.GetString(2).Split('|');
-						for (int i = 0; i < temp.Length - 1; i++)
+						string[] timeLines = resultSet.GetString(2).Split('|');
+						for (int i = 0; i < timeLines.Length - 1; i++)
 						{
 							// Underscores in timetable entries are shown as spaces.
-							showStr += blank3 + temp[i].Replace('_', ' ') + "\r\n";
+							showStr += blank3 + timeLines[i].Replace('_', ' ') + "\r\n";
 						}
 						showStr += "\r\n";
 					}
@@ -835,39 +835,39 @@ namespace NeverMap
 					string showString = "";
 					while (resultSet.Read())
 					{
-						testLabel = this.GetLabel("- " + resultSet.GetInt32(0) + "번 출구");
-						testLabel.Location = new Point(x, y + dy * lineCount);
-						testLabel.Size = new Size(65, testLabel.Size.Height);
-						this.p3.Controls.Add(testLabel);
+						label = this.GetLabel("- " + resultSet.GetInt32(0) + "번 출구");
+						label.Location = new Point(x, y + dy * lineCount);
+						label.Size = new Size(65, label.Size.Height);
+						this.p3.Controls.Add(label);
 						// Keeps linkQueryList aligned with p3.Controls; the exit label is not a
-						// link, so its slot holds null and l_Click ignores it.
+						// link, so its slot holds null and linkLabel_Click ignores it.
 						this.linkQueryList.Add(null);
 
 						showString = resultSet.GetString(1);
-						LinkLabel testLabel2 = this.GetLinkLabel(showString);
-						testLabel2.Location = new Point(x + 70, y + dy * (lineCount++));
-						testLabel2.Size = new Size(140, testLabel2.Size.Height);
-						this.p3.Controls.Add(testLabel2);
+						LinkLabel linkLabel = this.GetLinkLabel(showString);
+						linkLabel.Location = new Point(x + 70, y + dy * (lineCount++));
+						linkLabel.Size = new Size(140, linkLabel.Size.Height);
+						this.p3.Controls.Add(linkLabel);
 						this.linkQueryList.Add(showString);
 
 						string busLineString = resultSet.GetString(2);
-						string[] temp = busLineString.Split('|');
+						string[] buses = busLineString.Split('|');
 						int k = 0;
 						// Split('|') on a string ending in '|' leaves a trailing empty element, so
 						// the loop stops at Length-1 to skip it; the same pattern is used for exit
 						// and timetable lists.
-						for(int i = 0; i < temp.Length - 1; i++)
+						for(int i = 0; i < buses.Length - 1; i++)
 						{
-							string[] temp2 = temp[i].Split('_');
-							testLabel2 = this.GetLinkLabel("" + temp2[1]);
-							testLabel2.Location = new Point(x + dx + k, y + dy * lineCount);
-							this.p3.Controls.Add(testLabel2);
+							string[] idAndLabel = buses[i].Split('_');
+							linkLabel = this.GetLinkLabel(idAndLabel[1]);
+							linkLabel.Location = new Point(x + dx + k, y + dy * lineCount);
+							this.p3.Controls.Add(linkLabel);
 							// k is the right edge of the link label just added, so the next bus
 							// number starts after it; past Width-70 it wraps to a new row, except
 							// after the last entry (index Length-2).
 							k = this.p3.Controls[this.p3.Controls.Count - 1].Location.X + 
 								this.p3.Controls[this.p3.Controls.Count - 1].Width;	
-							if (k > this.Width - 70 && i != temp.Length - 2)
+							if (k > this.Width - 70 && i != buses.Length - 2)
 							{
 								k = 0;
 								lineCount++;
@@ -875,7 +875,7 @@ namespace NeverMap
 							// Each bus entry has the form "id_label": the part before the
 							// underscore is parsed as the int passed to the bus search, the part
 							// after is shown as link text.
-							this.linkQueryList.Add(int.Parse(temp2[0]));
+							this.linkQueryList.Add(int.Parse(idAndLabel[0]));
 						}
 						k = 0;
 						lineCount += 2;
@@ -909,23 +909,23 @@ namespace NeverMap
 
 		private Label GetLabel(string str)
 		{
-			Label testLabel = new Label();
-			testLabel.Size = new Size(220, 16);
-			testLabel.Text = str;
-			return testLabel;
+			Label label = new Label();
+			label.Size = new Size(220, 16);
+			label.Text = str;
+			return label;
 		}
 
 		private LinkLabel GetLinkLabel(string str)
 		{
-			LinkLabel testLabel2 = new LinkLabel();
+			LinkLabel linkLabel = new LinkLabel();
 			// Width is estimated at 10 pixels per character.
-			testLabel2.Size = new Size(str.Length * 10, 16);
-			testLabel2.Text = str;
-			testLabel2.Click += new EventHandler(this.l_Click);
-			return testLabel2;
+			linkLabel.Size = new Size(str.Length * 10, 16);
+			linkLabel.Text = str;
+			linkLabel.Click += new EventHandler(this.linkLabel_Click);
+			return linkLabel;
 		}
 
-		private void l_Click(object sender, EventArgs e)
+		private void linkLabel_Click(object sender, EventArgs e)
 		{
 			// The clicked control's position in p3.Controls is used as the index into
 			// linkQueryList, so every control added to p3 must append exactly one entry there:
@@ -936,12 +936,12 @@ namespace NeverMap
 
 			if (showObject is string)
 			{
-				this.main.SetAfterForm(this.main.localStationSearchForm, (string) showObject);
+				this.main.SetAfterForm(this.main.localStationSearchForm, showObject);
 				this.Close();
 			}
 			else if (showObject is int)
 			{
-                this.main.SetAfterForm(this.main.localBusSearchForm, (Object)(int) showObject);
+                this.main.SetAfterForm(this.main.localBusSearchForm, showObject);
 				this.Close();
 			}
 		}
@@ -1079,7 +1079,6 @@ namespace NeverMap
 			// on later calls.
 			if (this.bNeedLoad)
 			{
-				this.bNeedLoad = true;
 				this.Refresh();
 				this.UpdateProgress("노선 확인중", 0);
 				this.bNeedLoad = false;
@@ -1107,11 +1106,11 @@ namespace NeverMap
 					this.UpdateProgress("목록 작성중", 70);
 					while (resultSet.Read())
 					{
-						SubwayLine temp = new SubwayLine();
-						temp.lid = resultSet.GetInt32(0);
-						temp.name = resultSet.GetString(1);
-						temp.count = resultSet.GetInt32(2);
-						this.subwayLineList.Add(temp);
+						SubwayLine line = new SubwayLine();
+						line.lid = resultSet.GetInt32(0);
+						line.name = resultSet.GetString(1);
+						line.count = resultSet.GetInt32(2);
+						this.subwayLineList.Add(line);
 					}
 					this.UpdateProgress("목록 작성중", 90);
 
