@@ -584,6 +584,10 @@ namespace NeverMap
 					this.listBox.SelectedIndex = 0;
 				}
 			}
+			catch
+			{
+				MessageBox.Show(this.main.DB_ERROR);
+			}
 			finally
 			{
 				if (resultSet != null)

@@ -71,6 +71,21 @@ public class TrafficTests
             });
             Ui.Click(ui.Main, "subwaySearchMenu");
             Assert.Equal("2호선", lines.Items[2]);
+
+            // A failed check after the lines loaded: the subway search reports it and the program goes on.
+            string notDb = Path.Combine(Path.GetTempPath(), "not-traffic.sdf");
+            File.WriteAllText(notDb, "no database");
+            SelectDb(ui, notDb);
+            ui.When<LocalSubwaySearchForm>(form =>
+            {
+                TextBox text = Ui.Get<TextBox>(form, "searchText");
+                text.Text = "을지로";
+                Ui.Key(text, Keys.Return);
+                ui.Close(form);
+            });
+            Ui.Click(ui.Main, "subwaySearchMenu");
+            ui.Until(() => ui.Main.Visible);
+            Assert.Equal(new[] { "DB 정보 확인 실패", "DB 정보 확인 실패" }, ui.Messages.GetRange(2, ui.Messages.Count - 2));
         });
     }
 
