@@ -23,6 +23,14 @@ public class TrafficTests
         return path;
     }
 
+    /// <summary>A file named as a traffic database that holds no database.</summary>
+    static string MakeNotDb()
+    {
+        string path = Path.Combine(Path.GetTempPath(), "not-traffic.sdf");
+        File.WriteAllText(path, "no database");
+        return path;
+    }
+
     /// <summary>Opens the DB screen, picks the file through its dialog and checks it.</summary>
     static TextBox SelectDb(Ui ui, string file)
     {
@@ -73,9 +81,7 @@ public class TrafficTests
             Assert.Equal("2호선", lines.Items[2]);
 
             // A failed check after the lines loaded: the subway search reports it and the program goes on.
-            string notDb = Path.Combine(Path.GetTempPath(), "not-traffic.sdf");
-            File.WriteAllText(notDb, "no database");
-            SelectDb(ui, notDb);
+            SelectDb(ui, MakeNotDb());
             ui.When<LocalSubwaySearchForm>(form =>
             {
                 TextBox text = Ui.Get<TextBox>(form, "searchText");
@@ -92,8 +98,7 @@ public class TrafficTests
     [Fact]
     public void DbSelectRejectsNoTrafficDbMissingFileAndEmptyPath()
     {
-        string notDb = Path.Combine(Path.GetTempPath(), "not-traffic.sdf");
-        File.WriteAllText(notDb, "no database");
+        string notDb = MakeNotDb();
         Ui.Run(ui =>
         {
             SelectDb(ui, notDb);
